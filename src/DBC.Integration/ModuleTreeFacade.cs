@@ -7,7 +7,6 @@ using VALRELIO.Runtime.Metadata.Model;
 using VALRELIO.Runtime.Metadata.ModelTree;
 
 using VALRELIO.Services.Common.Entities;
-using VALRELIO.Services.Common.Facades;
 using VALRELIO.Services.Common.TreeClient;
 
 using VALRELIO.Runtime.Biz.Service;

@@ -1,7 +1,5 @@
 using System;
 
-using VALRELIO.Services.Dictionary.Interface.Entities;
-using VALRELIO.Services.Dictionary.Interface.Facades;
 
 using VALRELIO.Runtime.Metadata.Model;
 using VALRELIO.Runtime.Metadata.Model.BizForm;
