@@ -131,11 +131,6 @@ namespace VALRELIO.Integration
         
         private void CreateModuleTreeScript(StringBuilder builder, IModelTreeNode[] nodes, uint pid, string parentFullName, int order = 0)
         {
-            if (_sequenceID > this.MaxID)
-            {
-                throw new OverflowException(string.Format("创建初始化模块树GSql脚本失败，序列ID溢出，最大序列值为: {0}", this.MaxID));
-            }
-
             for (int i = 0; i < nodes.Length; i++)
             {
                 if (string.IsNullOrWhiteSpace(nodes[i].Name))
@@ -163,6 +158,11 @@ namespace VALRELIO.Integration
 
                 order++;
                 _sequenceID++;
+                if (_sequenceID > this.MaxID)
+                {
+                    throw new OverflowException(string.Format("创建初始化模块树GSql脚本失败，序列ID溢出，最大序列值为: {0}", this.MaxID));
+                }
+
                 builder.AppendLine(
                     string.Format("INSERT INTO T_MODULE_TREE(F_ID, F_PID, F_NAME, F_CODE, F_FULL_CODE, F_IS_LEAF, F_ORDER_NO, F_LEVEL, F_FULL_NAME, F_IS_BIZ_COMPONENT, F_IS_SYSTEM, F_STATUS, F_TAG) VALUES ({0}, {1}, N'{2}', N'{3}', N'{4}', {5}, {6}, {7}, N'{8}', {9}, 1, 0, N'{10}');",
                         _sequenceID, pid, EscapeSqlText(alias), EscapeSqlText(nodes[i].Name), EscapeSqlText(fullName), isLeaf, order, nodes[i].Level, EscapeSqlText(parentFullName2), isBizComponent, EscapeSqlText(tag)));
