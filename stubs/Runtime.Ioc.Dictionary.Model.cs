@@ -10,8 +10,6 @@ namespace VALRELIO.Runtime.Ioc.Dictionary.Model
     {
         string DictGuidKey { get; }
 
-        string CatgGuid { get; }
-
         List<MultiLangInfo> MultiLangProperties { get; }
 
         List<StudioDataItem> AllRootDataItem { get; }

@@ -15,7 +15,7 @@ namespace VALRELIO.Services.Common.TreeClient
 
         public void InsertModelTree(string url, IModelTreeNode[] nodes)
         {
-            ConcurrentDictionary<string, IModelTreeNode> server = _servers.GetOrAdd(url, key => new ConcurrentDictionary<string, IModelTreeNode>());
+            IDictionary<string, IModelTreeNode> server = GetNodes(url);
             foreach (IModelTreeNode node in nodes)
             {
                 server[node.FullName] = node;
