@@ -1,6 +1,12 @@
-// Replacement for the portal's designer add-in (VALRELIO.Portal.StudioAddin): GSQL registering each page of each form
-// under the code "<form full name>$<page full name>" and, when asked, a menu module for it.
+// Replacement for the portal's designer add-in (VALRELIO.Portal.StudioAddin): GSQL registering each published page of
+// each form under the code "<form full name>$<page full name>" and, when asked, a menu module for it. A page is published
+// by the library's rule, read from the form's ExtData item "PublishConfig:<page full name>": the default page and custom
+// pages unless it sets IsPublish off, any other page only when it sets IsPublish on.
+using System;
+using System.Linq;
+
 using VALRELIO.Runtime.DataService;
+using VALRELIO.Runtime.Metadata.Model.BizComponent;
 using VALRELIO.Runtime.Metadata.Model.BizForm;
 
 namespace VALRELIO.Portal.StudioAddin
@@ -27,7 +33,7 @@ namespace VALRELIO.Portal.StudioAddin
         {
             foreach (IBizFormInfo bizForm in bizForms)
             {
-                foreach (IBizPageBaseInfo page in bizForm.Pages)
+                foreach (IBizPageBaseInfo page in bizForm.Pages.Where(page => IsPublished(bizForm, page)))
                 {
                     string code = bizForm.FullName + "$" + page.FullName;
                     writer.Insert(PageTable, "F_CODE, F_BIZ_CODE, F_NAME, F_DESCRIPTION, F_URL", code, bizForm.FullName, page.Alias, page.Description, page.Url);
@@ -39,6 +45,17 @@ namespace VALRELIO.Portal.StudioAddin
             }
 
             return writer.Builder.ToString();
+        }
+
+        private static bool IsPublished(IBizFormInfo bizForm, IBizPageBaseInfo page)
+        {
+            string setting = (bizForm.ExtData.GetValue("PublishConfig:" + page.FullName) ?? string.Empty).Split(';')
+                .Select(item => item.Split(new[] { '=' }, 2)).Where(pair => pair.Length == 2 && pair[0].Trim() == "IsPublish")
+                .Select(pair => pair[1].Trim()).LastOrDefault();
+            BizActivityInfo activity = bizForm.DefaultActivity;
+            bool isDefault = page is IBizCustomPageInfo
+                || (activity != null && activity.ActivityType == BizActivityType.NormalActivity && activity.MetadataObjectName == page.FullName);
+            return setting == null ? isDefault : string.Equals(setting, "true", StringComparison.OrdinalIgnoreCase);
         }
     }
 }

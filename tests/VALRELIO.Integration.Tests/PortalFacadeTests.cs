@@ -49,10 +49,13 @@ namespace VALRELIO.Integration.Tests
             Assert.Contains("VALUES (1000, N'Sales.Order.OrderForm$Sales.Order.OrderForm.Default', N'Sales.Order.OrderForm', N'订单列表'", init);
             Assert.Contains("INSERT INTO T_PORTAL_MODULE(F_ID, F_CODE, F_NAME, F_PAGE_CODE, F_STATUS) VALUES (1001, N'Sales.Order.OrderForm$Sales.Order.OrderForm.Default'", init);
             Assert.DoesNotContain("INSERT INTO T_PORTAL_MODULE", PortalFacade.GetService(1000, 2000).GetInitScript(new IBizFormInfo[] { form }, false));
+            Assert.DoesNotContain("OrderForm.Edit", init);
 
             string publish = PortalFacade.GetPublishScript(new IBizFormInfo[] { form }, true);
             Assert.Contains("DELETE FROM T_PORTAL_PAGE WHERE F_CODE = N'Sales.Order.OrderForm$Sales.Order.OrderForm.Custom';", publish);
             Assert.Contains("INSERT INTO T_PORTAL_MODULE(F_ID, F_CODE, F_NAME, F_PAGE_CODE, F_STATUS) SELECT ISNULL(MAX(F_ID), 0) + 1, N'Sales.Order.OrderForm$Sales.Order.OrderForm.Custom'", publish);
+            Assert.Contains("OrderForm.Print", publish);
+            Assert.DoesNotContain("OrderForm.Edit", publish);
         }
     }
 }
