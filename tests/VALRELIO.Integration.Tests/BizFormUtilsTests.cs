@@ -39,6 +39,7 @@ namespace VALRELIO.Integration.Tests
             BizFormInfo published = Fixture.Form("Published");
             BizFormInfo setOff = Fixture.Form("SetOff");
             setOff.ExtData.SetValue("PublishConfig:BizForm", "IsPublish=false");
+            published.ExtData.SetValue("PublishConfig:BizForm", "IsPublish=True");
 
             Assert.True(BizFormUtils.IsPublish(published));
             Assert.False(BizFormUtils.IsPublish(setOff));

@@ -20,7 +20,7 @@ namespace VALRELIO.Integration.Common
 
             BizFormPublishConifg conifg = new BizFormPublishConifg(bizForm);
             var ser = conifg.GetConifg("BizForm");
-            return !ser.ContainsKey("IsPublish") || ser["IsPublish"] == "true";
+            return !ser.ContainsKey("IsPublish") || ser["IsPublish"].ToLower() == "true";
         }
 
         /// <summary>
