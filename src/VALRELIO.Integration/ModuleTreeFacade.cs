@@ -152,7 +152,7 @@ namespace VALRELIO.Integration
                     alias = nodes[i].Name;
                 }
 
-                string parentFullName2 = string.IsNullOrWhiteSpace(parentFullName) ? alias : (parentFullName + "." + alias);
+                string aliasFullName = string.IsNullOrWhiteSpace(parentFullName) ? alias : (parentFullName + "." + alias);
 
                 string tag = ModelTreeUtils.GetModuleTreeTag(nodes[i].ExtData);
 
@@ -165,11 +165,11 @@ namespace VALRELIO.Integration
 
                 builder.AppendLine(
                     string.Format("INSERT INTO T_MODULE_TREE(F_ID, F_PID, F_NAME, F_CODE, F_FULL_CODE, F_IS_LEAF, F_ORDER_NO, F_LEVEL, F_FULL_NAME, F_IS_BIZ_COMPONENT, F_IS_SYSTEM, F_STATUS, F_TAG) VALUES ({0}, {1}, N'{2}', N'{3}', N'{4}', {5}, {6}, {7}, N'{8}', {9}, 1, 0, N'{10}');",
-                        _sequenceID, pid, EscapeSqlText(alias), EscapeSqlText(nodes[i].Name), EscapeSqlText(fullName), isLeaf, order, nodes[i].Level, EscapeSqlText(parentFullName2), isBizComponent, EscapeSqlText(tag)));
+                        _sequenceID, pid, EscapeSqlText(alias), EscapeSqlText(nodes[i].Name), EscapeSqlText(fullName), isLeaf, order, nodes[i].Level, EscapeSqlText(aliasFullName), isBizComponent, EscapeSqlText(tag)));
 
                 if (nodes[i].HasChildren)
                 {
-                    this.CreateModuleTreeScript(builder, nodes[i].Children, _sequenceID, parentFullName2, 0);
+                    this.CreateModuleTreeScript(builder, nodes[i].Children, _sequenceID, aliasFullName, 0);
                 }
             }
 

@@ -209,37 +209,37 @@ namespace VALRELIO.Integration
 
             string defaultPageFullName = GetDefaultPageFullName(bizForm);
 
-            BizFormPublishConifg publishCodingfg = new BizFormPublishConifg(bizForm);
+            BizFormPublishConifg publishConfig = new BizFormPublishConifg(bizForm);
 
             bool isPublish = false;
 
-            IDictionary<string, string> properyItems = null;
+            IDictionary<string, string> propertyItems = null;
             PageInfo pageInfo;
             foreach (IBizPageBaseInfo page in bizForm.Pages)
             {
                 isPublish = false;
                 //根据页面全名得到页面的发布配置
-                properyItems = publishCodingfg.GetConifg(page.FullName);
+                propertyItems = publishConfig.GetConifg(page.FullName);
 
 
                 if (page is IBizCustomPageInfo || page.FullName == defaultPageFullName)
                 {                    
                     //如果页面不包含属性则发布，如果存在属性则判断属性值是否等于True决定是否发布
-                    if (!properyItems.ContainsKey("IsPublish"))
+                    if (!propertyItems.ContainsKey("IsPublish"))
                     {
                         isPublish = true;
                     }
                     else
                     {
-                        isPublish = properyItems["IsPublish"].ToLower() == "true" ? true : false;
+                        isPublish = propertyItems["IsPublish"].ToLower() == "true" ? true : false;
                     }
                 }
                 else
                 {
                     //必须包换属性才发布
-                    if (properyItems.ContainsKey("IsPublish"))
+                    if (propertyItems.ContainsKey("IsPublish"))
                     {
-                        if (properyItems["IsPublish"].ToLower() == "true")
+                        if (propertyItems["IsPublish"].ToLower() == "true")
                         {
                             isPublish = true;
                         }

@@ -19,8 +19,8 @@ namespace VALRELIO.Integration.Common
                 return true;
 
             BizFormPublishConifg conifg = new BizFormPublishConifg(bizForm);
-            var ser = conifg.GetConifg("BizForm");
-            return !ser.ContainsKey("IsPublish") || ser["IsPublish"].ToLower() == "true";
+            var settings = conifg.GetConifg("BizForm");
+            return !settings.ContainsKey("IsPublish") || settings["IsPublish"].ToLower() == "true";
         }
 
         /// <summary>

@@ -59,10 +59,10 @@ namespace VALRELIO.Integration.DynamicBizComponent
             {
                 IModuleTreeService service = ServiceFactory.GetService<IModuleTreeService>();
                 
-                IEntityQuery queryGuid = (IEntityQuery)QueryFactory.Create(typeof(ModuleTree), "default");
-                queryGuid.AddCondition(Condition.Equal("FullCode", bizComp.FullName));
+                IEntityQuery query = (IEntityQuery)QueryFactory.Create(typeof(ModuleTree), "default");
+                query.AddCondition(Condition.Equal("FullCode", bizComp.FullName));
 
-                ModuleTree moduleTree = EntityServiceUtils.SelectEntity<ModuleTree>(service.DataSourceName, queryGuid, null);
+                ModuleTree moduleTree = EntityServiceUtils.SelectEntity<ModuleTree>(service.DataSourceName, query, null);
                 moduleTree.Status = 1;
                 service.SaveChanges(moduleTree);
             }
