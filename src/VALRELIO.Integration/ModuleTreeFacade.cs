@@ -123,7 +123,7 @@ namespace VALRELIO.Integration
             _sequenceID = this.MinID - 1;
 
             StringBuilder builder = new StringBuilder();
-            Common.IntegrationBase.CreateScriptHeader(builder, "T_MODULE_TREE");
+            CreateScriptHeader(builder, "T_MODULE_TREE");
             builder.AppendLine(string.Format("DELETE FROM T_MODULE_TREE WHERE F_ID >= {0} AND F_ID <= {1};", this.MinID, this.MaxID));
             this.CreateModuleTreeScript(builder, nodes.ToArray(), 0, "");
             return builder.ToString();
@@ -146,7 +146,7 @@ namespace VALRELIO.Integration
                 }
 
                 string fullName = nodes[i].FullName;
-                string alias = (nodes[i].Alias).ToString();
+                string alias = nodes[i].Alias.ToString();
                 if (string.IsNullOrWhiteSpace(alias))
                 {
                     alias = nodes[i].Name;
@@ -188,7 +188,7 @@ namespace VALRELIO.Integration
             }
 
             StringBuilder builder = new StringBuilder();
-            Common.IntegrationBase.CreateScriptHeader(builder, "T_MODULE_TREE");
+            CreateScriptHeader(builder, "T_MODULE_TREE");
 
             builder.AppendLine("DECLARE @PID NUMBER(19, 0), @MAX_ID NUMBER(19, 0), @MAX_ORDER NUMBER(19, 0), @PARENT_FULL_NAME NVARCHAR(1000), @ROW_EXISTS NUMBER(10, 0);");
             builder.AppendLine("SET @MAX_ID = 0; SET @MAX_ORDER = 0;");
@@ -223,7 +223,7 @@ namespace VALRELIO.Integration
                 }
 
                 string parentFullCode = GetParentFullCode(node.FullName);
-                string alias = (node.Alias).ToString();
+                string alias = node.Alias.ToString();
                 if (string.IsNullOrWhiteSpace(alias))
                 {
                     alias = node.Name;
@@ -242,7 +242,7 @@ namespace VALRELIO.Integration
                 builder.AppendLine(string.Format("SELECT @ROW_EXISTS = COUNT(*) FROM T_MODULE_TREE WHERE F_FULL_CODE = '{0}';", EscapeSqlText(parentFullCode)));
                 builder.AppendLine("IF(@ROW_EXISTS > 0) THEN");
                 builder.AppendLine(string.Format("	SELECT @PID = F_ID, @PARENT_FULL_NAME = F_FULL_NAME FROM T_MODULE_TREE WHERE F_FULL_CODE = '{0}';", EscapeSqlText(parentFullCode)));
-                builder.AppendLine(string.Format("	IF (LEN(@PARENT_FULL_NAME) > 0) THEN"));
+                builder.AppendLine("	IF (LEN(@PARENT_FULL_NAME) > 0) THEN");
                 builder.AppendLine("		SET @PARENT_FULL_NAME = CONCAT(@PARENT_FULL_NAME, '.');");
                 builder.AppendLine("	END;");
                 builder.AppendLine("END;");

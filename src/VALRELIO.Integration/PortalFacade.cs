@@ -59,7 +59,7 @@ namespace VALRELIO.Integration
         /// <param name="minID">开发工具授权号段起始段</param>
         /// <param name="maxID">开发工具授权号段结束段</param>
         /// <returns>返回创建的服务对象</returns>
-        public new static IPortalService GetService(string address, uint port, uint minID, uint maxID)
+        public static IPortalService GetService(string address, uint port, uint minID, uint maxID)
         {
             return new PortalFacade(address, port, minID, maxID);
         }
@@ -69,7 +69,7 @@ namespace VALRELIO.Integration
         /// <param name="address">门户系统WebService地址</param>
         /// <param name="port">门户系统端口号</param>
         /// <returns>返回创建的服务对象</returns>
-        public new static IPortalPublishService GetService(string address, uint port)
+        public static IPortalPublishService GetService(string address, uint port)
         {
             return new PortalFacade(address, port);
         }
@@ -79,7 +79,7 @@ namespace VALRELIO.Integration
         /// <param name="minID">开发工具授权号段起始段</param>
         /// <param name="maxID">开发工具授权号段结束段</param>
         /// <returns>返回创建的服务对象</returns>
-        public new static IPortalScriptService GetService(uint minID, uint maxID)
+        public static IPortalScriptService GetService(uint minID, uint maxID)
         {
             return new PortalFacade(minID, maxID);
         }
@@ -214,7 +214,6 @@ namespace VALRELIO.Integration
             bool isPublish = false;
 
             IDictionary<string, string> propertyItems = null;
-            PageInfo pageInfo;
             foreach (IBizPageBaseInfo page in bizForm.Pages)
             {
                 isPublish = false;
@@ -231,7 +230,7 @@ namespace VALRELIO.Integration
                     }
                     else
                     {
-                        isPublish = propertyItems["IsPublish"].ToLower() == "true" ? true : false;
+                        isPublish = propertyItems["IsPublish"].ToLower() == "true";
                     }
                 }
                 else
@@ -248,8 +247,7 @@ namespace VALRELIO.Integration
 
                 if (isPublish)
                 {
-                    pageInfo = ConvertToPortalPage(page, bizForm.FullName);
-                    pageInfoList.Add(pageInfo);
+                    pageInfoList.Add(ConvertToPortalPage(page, bizForm.FullName));
                 }
             }
             return pageInfoList;

@@ -241,9 +241,7 @@ namespace VALRELIO.Integration.Common
                 count++;
                 if (node.HasChildren)
                 {
-                    var childCount = GetAllCount(node.Children);
-
-                    count = count + childCount;
+                    count += GetAllCount(node.Children);
                 }
             }
 

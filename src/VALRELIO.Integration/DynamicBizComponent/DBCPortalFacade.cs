@@ -55,7 +55,7 @@ namespace VALRELIO.Integration.DynamicBizComponent
         /// <param name="bizForms">业务窗体元数据对象集合</param>
         /// <param name="isPublishPortalMenu">是否发布菜单</param>
         /// <returns>GSQL脚本。</returns>
-        public static string GetPublishScript(IEnumerable<IBizFormInfo> bizForms, bool isPublishPortalMenu)
+        public new static string GetPublishScript(IEnumerable<IBizFormInfo> bizForms, bool isPublishPortalMenu)
         {
             if (bizForms == null || bizForms.Count() == 0)
             {
@@ -80,7 +80,7 @@ namespace VALRELIO.Integration.DynamicBizComponent
             {
                 List<PageInfo> pageInfos = PortalFacade.ConvertToPortalPage(bizForm);
 
-                var moduleService = VALRELIO.Runtime.Biz.Service.ServiceFactory.GetService<IModuleService>();
+                var moduleService = ServiceFactory.GetService<IModuleService>();
 
                 foreach (PageInfo pageInfo in pageInfos)
                 {
@@ -102,7 +102,7 @@ namespace VALRELIO.Integration.DynamicBizComponent
             try
             {
                 List<PageInfo> pageInfos = PortalFacade.ConvertToPortalPage(bizForm);
-                var moduleService = VALRELIO.Runtime.Biz.Service.ServiceFactory.GetService<IModuleService>();
+                var moduleService = ServiceFactory.GetService<IModuleService>();
                 foreach (PageInfo pageInfo in pageInfos)
                 {
                     moduleService.ChangeModuleStatus(pageInfo.PageCode, false);
@@ -123,7 +123,7 @@ namespace VALRELIO.Integration.DynamicBizComponent
             try
             {
                 List<PageInfo> pageInfos = PortalFacade.ConvertToPortalPage(bizForm);
-                var moduleService = VALRELIO.Runtime.Biz.Service.ServiceFactory.GetService<IModuleService>();
+                var moduleService = ServiceFactory.GetService<IModuleService>();
                 foreach (PageInfo pageInfo in pageInfos)
                 {
                     moduleService.ChangeModuleStatus(pageInfo.PageCode, true);
